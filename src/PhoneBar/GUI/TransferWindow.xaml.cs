@@ -1,0 +1,93 @@
+using System.Windows;
+using System.Windows.Input;
+using PhoneBar.GUI.GUIModels;
+using Solbemex.Utils;
+
+namespace PhoneBar.GUI
+{
+    /// <summary>
+    /// Interaction logic for Transferwindow.xaml
+    /// </summary>
+    public partial class TransferWindow : Window
+    {
+        /// <summary>
+        /// Holds the model passed in by the caller; the window binds to itself, so TransferModel is
+        /// reachable from XAML.
+        /// </summary>
+        public TransferModel TransferModel { get; set; }
+
+        public TransferWindow(Window owner, TransferModel model)
+        {
+            Owner = owner;
+            TransferModel = model;
+
+            InitializeComponent();
+            DataContext = this;
+        }
+
+        private void btnBlindTransfer_Click(object sender, RoutedEventArgs e)
+        {
+            // IsChecked is a nullable bool, so it is compared with true rather than used directly.
+            if (rbBlindTransfer.IsChecked == true)
+            {
+                if (tbBlindTransferTarget.Text.Length > 0)
+                {
+                    DialogResult = true;
+                    Close();
+                }
+                labMessage.Content = "Put a valid number";
+            }
+            else if (rbAttendedTransfer.IsChecked == true)
+            {
+                // SelectedIndex is -1 when nothing is chosen in the combo box.
+                if (cbAttendedTransferTarget.SelectedIndex > -1)
+                {
+                    DialogResult = true;
+                    Close();
+                }
+                labMessage.Content = "Select a valid target";
+            }
+            else
+            {
+                labMessage.Content = "Select a valid transfer type";
+            }
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        /// <summary>
+        /// Rejects each typed fragment that CommonUtils does not accept, so it never reaches the
+        /// text box.
+        /// </summary>
+        private void tbBlindTransferTarget_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            TextCompositionEventArgs textCompositionEventArgs = e;
+            string sInput = textCompositionEventArgs.Text;
+
+            bool bIsValidInput = CommonUtils.Instance.IsValidInput(sInput);
+
+            e.Handled = !bIsValidInput;
+        }
+
+        /// <summary>
+        /// Pasting works on the clipboard text: when it is not valid, the clipboard is overwritten
+        /// with the cleaned value before the paste completes, so the user's clipboard changes too.
+        /// </summary>
+        private void tbBlindTransferTarget_Pasting(object sender, DataObjectPastingEventArgs e)
+        {
+            string sInput = Clipboard.GetText();
+
+            bool bIsValidInput = CommonUtils.Instance.IsValidInput(sInput);
+
+            if (bIsValidInput == false)
+            {
+                string sEpurate = CommonUtils.Instance.EpurateValue(sInput);
+
+                Clipboard.SetText(sEpurate);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Solbemex.Model
+{
+    /// <summary>
+    /// Explicit values 1 and 2 let numeric queue types map directly onto members.
+    /// </summary>
+    public enum QueueTypeEnum
+    {
+        INBOUND = 1,
+        OUTBOUND = 2
+    }
+}
