@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using PhoneBar.GUI.GUIModels;
+using PhoneBar.Model.Data;
 using Solbemex.Utils;
 
 namespace PhoneBar.GUI
@@ -22,6 +23,8 @@ namespace PhoneBar.GUI
             TransferModel = model;
 
             InitializeComponent();
+            // Only the part of the model's mode is shown, so its choice starts checked.
+            rbAttendedTransfer.IsChecked = TransferModel.TransferMode == TransferMode.Attended;
             DataContext = this;
         }
 
@@ -32,6 +35,7 @@ namespace PhoneBar.GUI
             {
                 if (tbBlindTransferTarget.Text.Length > 0)
                 {
+                    TransferModel.TransferMode = TransferMode.Blind;
                     DialogResult = true;
                     Close();
                 }
@@ -42,6 +46,7 @@ namespace PhoneBar.GUI
                 // SelectedIndex is -1 when nothing is chosen in the combo box.
                 if (cbAttendedTransferTarget.SelectedIndex > -1)
                 {
+                    TransferModel.TransferMode = TransferMode.Attended;
                     DialogResult = true;
                     Close();
                 }

@@ -1,7 +1,5 @@
 using System;
 using Solbemex;
-using Solbemex.Interfaces;
-using Solbemex.Messengers;
 using Solbemex.Utils;
 using PhoneBar.MotionAPI.Interfaces;
 using RestSharp;

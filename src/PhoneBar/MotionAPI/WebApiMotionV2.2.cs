@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using PhoneBar.MotionAPI.Constants;
 using PhoneBar.MotionAPI.Interfaces;
 using PhoneBar.MotionAPI.Response;
 using RestSharp;

@@ -1,5 +1,4 @@
 using Solbemex.Model;
-using PhoneBar.Authenticator.Model;
 using PhoneBar.Model;
 using PhoneBar.MotionAPI.Interfaces;
 using PhoneBar.Utils;
@@ -12,8 +11,6 @@ namespace PhoneBar.MotionAPI
 {
     public partial class WebApiMotionV2 : IWebApi
     {
-        RestClient _client;
-
         public void Logout(Action<bool> callback)
         {
             PostUserLogout(postUserLogoutResponse =>

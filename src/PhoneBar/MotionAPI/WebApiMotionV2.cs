@@ -2,6 +2,7 @@ using log4net;
 using Solbemex.Utils;
 using Newtonsoft.Json;
 using PhoneBar.MotionAPI.Interfaces;
+using RestSharp;
 using System;
 
 namespace PhoneBar.MotionAPI

@@ -1,5 +1,3 @@
-using EngineIoClientDotNet.Modules;
-using Nancy.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Quobject.EngineIoClientDotNet.Client;
@@ -34,8 +32,8 @@ namespace PhoneBar.SocketIOManager
                 string vr = dt.extravar != null ? dt.extravar : string.Empty;
 
                 // Passed as queue, name, number, extra, not in reading order.
-                if (ga != null)
-                    ga(this, new QueueCallEventArgs(la, cln3, cln, vr));
+                if (QueueCall != null)
+                    QueueCall(this, new QueueCallEventArgs(la, cln3, cln, vr));
             }
             catch (Exception ex)
             {

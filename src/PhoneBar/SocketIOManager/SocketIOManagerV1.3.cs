@@ -16,7 +16,7 @@ namespace PhoneBar.SocketIOManager
             try
             {
                 dynamic dynObj = JObject.Parse(data.ToString());
-                // Device state messages return without raising OnUserPaused.
+                // Device state messages return without raising UserPauseChanged.
                 if (dynObj["event"] != null && dynObj["event"] == "devicestatechange")
                 {
                     return;
@@ -45,7 +45,7 @@ namespace PhoneBar.SocketIOManager
                         pauseType);
                 }
 
-                OnUserPaused?.Invoke(this, new UserPauseEventArgs(instanceId, paused, pauseReason));
+                UserPauseChanged?.Invoke(this, new UserPauseEventArgs(instanceId, paused, pauseReason));
             }
             catch (Exception exception)
             {

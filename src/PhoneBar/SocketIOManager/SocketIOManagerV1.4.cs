@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using SocketIOManager.Model;
 using System;
 
 namespace PhoneBar.SocketIOManager
@@ -19,7 +18,7 @@ namespace PhoneBar.SocketIOManager
                 var id = (int)(returnData.id != null ? returnData.id : 0);
                 // A missing online flag counts as online.
                 var state = (bool)(returnData.online != null ? returnData.online : true);
-                fx?.Invoke(this, new UserOnlineEventArgs(id, state));
+                UserOnlineChanged?.Invoke(this, new UserOnlineEventArgs(id, state));
             }
             catch(Exception e)
             {

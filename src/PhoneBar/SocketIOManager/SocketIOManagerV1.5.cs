@@ -1,7 +1,6 @@
 namespace PhoneBar.SocketIOManager
 {
     using Newtonsoft.Json.Linq;
-    using PhoneBar.Properties;
     using Quobject.SocketIoClientDotNet.Client;
     using System;
     using System.Collections.Generic;
@@ -72,9 +71,9 @@ namespace PhoneBar.SocketIOManager
                 }
 
                 // Reached even when no field matched, so an empty summary can be passed on.
-                if (gb != null)
+                if (ChatMessage != null)
                 {
-                    gb(this, new ChatMessageEventArgs(replystring));
+                    ChatMessage(this, new ChatMessageEventArgs(replystring));
                 }
             }
             catch (Exception ex)

@@ -64,9 +64,9 @@ namespace PhoneBar.SocketIOManager
                 }
 
                 // An empty summary is still passed on when no field was present.
-                if (gc != null)
+                if (MailMessage != null)
                 {
-                    this.gc(this, new MailMessageEventArgs(toShow));
+                    this.MailMessage(this, new MailMessageEventArgs(toShow));
                 }
             }
             catch (Exception ex)

@@ -237,5 +237,42 @@ namespace PhoneBar.SocketIOManager
                 SocketOnlineChanged(this, online);
             }
         }
+
+        /// <summary>
+        /// The integration pushed for a call: a page to show (html), an address to open (uri) or an
+        /// application to start (winApplication with winArguments).
+        /// </summary>
+        private void OnIntegration(object data)
+        {
+            App.Logger.Info("Start");
+            try
+            {
+                dynamic res = Newtonsoft.Json.Linq.JObject.Parse(data.ToString());
+                string uri = res.uri != null ? res.uri : string.Empty;
+                string winApplication = res.winApplication != null ? res.winApplication : string.Empty;
+                string winArguments = res.winArguments != null ? res.winArguments : string.Empty;
+
+                if (res.html != null && WebBrowserIntegration != null)
+                    WebBrowserIntegration(this, (string)res.html);
+                if (URLIntegration != null && !string.IsNullOrEmpty(uri))
+                    URLIntegration(this, uri);
+                if (WinApplicationIntegration != null && !string.IsNullOrEmpty(winApplication))
+                    WinApplicationIntegration(this, new WinApplicationIntegrationEventArgs(winApplication, winArguments));
+            }
+            catch (Exception ex)
+            {
+                App.Logger.Error(ex);
+            }
+        }
+
+        public void On(string name, Action<object> callback)
+        {
+            Socket.On(name, callback);
+        }
+
+        public void Emit(string name, object obj)
+        {
+            Socket.Emit(name, obj);
+        }
     }
 }

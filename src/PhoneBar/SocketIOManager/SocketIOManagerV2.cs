@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using PhoneBar;
-using Quobject.Collections.Immutable;
+using System.Collections.Immutable;
 using Quobject.EngineIoClientDotNet.Client.Transports;
 using Quobject.SocketIoClientDotNet.Client;
 using System;
@@ -110,7 +110,7 @@ namespace PhoneBar.SocketIOManager
         {
             
             App.Logger.Info($"Start - Socket is connected: {online}");
-            Status = online ? SocketStatusEnum.Online : SocketStatusEnum.Offline;
+            Status = online ? SocketStatusEnum.Connected : SocketStatusEnum.Disconnected;
             if (SocketOnlineChanged != null)
                 SocketOnlineChanged(this, online);
         }
@@ -256,11 +256,13 @@ namespace PhoneBar.SocketIOManager
         public void On(string name, Action<dynamic> callback)
         {
             App.Logger.Info("Start");
+            Socket.On(name, callback);
         }
 
         public void Emit(string name, dynamic obj)
         {
             App.Logger.Info("Start");
+            Socket.Emit(name, (object)obj);
         }
 
         public void Disconnect()

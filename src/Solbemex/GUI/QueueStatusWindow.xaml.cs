@@ -1,6 +1,4 @@
 using Solbemex.GUI.GUIModels;
-using PhoneBar.MotionAPI.Enums;
-using PhoneBar.MotionAPI.MotionObjects;
 using System.Windows;
 using System.Windows.Controls;
 
