@@ -106,8 +106,7 @@ namespace PhoneBar.MotionAPI
                                     // server sends it.
                                     _user.LoginInPause = user.loginInPause;
 
-                                    // This replaces the "READY" default whenever the profile
-                                    // parses this far; a missing field gives "Unknown".
+                                    // A missing field gives "Unknown".
                                     pauseType = user.pauseType != null ? user.pauseType : "Unknown";
                                     // Any one of the six channel flags marks the user as paused;
                                     // only the voice, mail, chat, fax, sms and openchannel pause
@@ -119,14 +118,14 @@ namespace PhoneBar.MotionAPI
                                     isPartialPause = !(musicPause && videoPause && chatPause && faxPause && smsPause && openchannelPause);
                                     // For example, with voice and chat paused and pauseType
                                     // "Lunch", Reason becomes "Partial Lunch"; with all six paused
-                                    // it stays "Lunch"; with none paused it is left as sent.
+                                    // it stays "Lunch"; with none paused it is "READY".
                                     if (isPausedPause && !string.IsNullOrEmpty(pauseType))
                                     {
                                         pauseType = string.Format("{0}{1}", isPartialPause ? "Partial " : string.Empty, pauseType);
                                     }
 
                                     _user.Paused = isPausedPause;
-                                    _user.Reason = pauseType;
+                                    _user.Reason = isPausedPause ? pauseType : "READY";
 
                                     response.Data = _user;
                                     response.Error = false;
