@@ -24,6 +24,9 @@ namespace PhoneBar.Tests
         {
             // The stand-in's certificate is self-signed.
             ServerCertificate.IgnoreServerCertificateValidation();
+            // Under Mono the Socket.IO client's polling holds more connections to the host than the
+            // default two.
+            ServicePointManager.DefaultConnectionLimit = 20;
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

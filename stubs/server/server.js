@@ -92,10 +92,7 @@ const routes = [
     send(res, 200, picked);
   })],
   ['GET', /^\/api\/agents\/(\d+)$/, 1, (m, body, q, res) => withUser(m[1], res, (u) => send(res, 200, profile(u)))],
-  ['POST', /^\/api\/users\/(\d+)\/login$/, 2, (m, body, q, res) => withUser(m[1], res, (u) => {
-    u.online = true;
-    send(res, 200, pauseState(u));
-  })],
+  ['POST', /^\/api\/users\/(\d+)\/login$/, 2, (m, body, q, res) => withUser(m[1], res, (u) => send(res, 200, pauseState(u)))],
   ['POST', /^\/api\/users\/(\d+)\/logout$/, 2, (m, body, q, res) => withUser(m[1], res, (u) => {
     u.online = false;
     send(res, 200, {});
@@ -134,6 +131,7 @@ const routes = [
 function login(body, res, reply) {
   const user = data.users.find((u) => u.name === body.name && u.password === body.password);
   if (!user) return send(res, 401, { message: 'Wrong user name or password' });
+  user.online = true;
   send(res, 200, reply(user));
 }
 
@@ -149,7 +147,8 @@ function parseBody(req, text) {
   return querystring.parse(text);
 }
 
-const server = https.createServer({ key: pem.private, cert: pem.cert }, (req, res) => {
+// The WebSocket transport of the .NET Socket.IO client offers TLS 1.0 only.
+const server = https.createServer({ key: pem.private, cert: pem.cert, minVersion: 'TLSv1', ciphers: 'DEFAULT:@SECLEVEL=0' }, (req, res) => {
   let text = '';
   req.on('data', (chunk) => { text += chunk; });
   req.on('end', () => {
@@ -175,9 +174,10 @@ const server = https.createServer({ key: pem.private, cert: pem.cert }, (req, re
 });
 
 // Version 2 clients connect on the default path with ?id=, version 1 clients on /socket.io-client
-// with ?userId=. An event that a client emits goes back to that user's sockets.
-function socketServer(path, userKey) {
-  const io = socketio(server, { path: path, destroyUpgrade: false });
+// with ?userId=, and stay on polling: under Mono the client's upgrade probe can't be written. An
+// event that a client emits goes back to that user's sockets.
+function socketServer(path, userKey, transports) {
+  const io = socketio(server, { path: path, transports: transports, destroyUpgrade: false });
   io.on('connection', (socket) => {
     const room = 'user:' + socket.handshake.query[userKey];
     socket.join(room);
@@ -185,10 +185,16 @@ function socketServer(path, userKey) {
       io.to(room).emit(...packet);
       next();
     });
+    // Under Mono the client's WebSocket transport can't write while its read waits: a steady
+    // no-op packet from here lets each read end, so that the client's writes go out.
+    const tick = setInterval(() => {
+      if (socket.conn.transport.name === 'websocket') socket.conn.sendPacket('noop');
+    }, 20);
+    socket.on('disconnect', () => clearInterval(tick));
   });
   return io;
 }
-const ioV2 = socketServer('/socket.io', 'id');
-const ioV1 = socketServer('/socket.io-client', 'userId');
+const ioV2 = socketServer('/socket.io', 'id', ['websocket', 'polling']);
+const ioV1 = socketServer('/socket.io-client', 'userId', ['polling']);
 
 server.listen(port, '127.0.0.1', () => console.log('server stand-in, API version ' + version + ', on https://127.0.0.1:' + port));
