@@ -69,10 +69,7 @@ namespace Nancy.Hosting.Self
         public void Start()
         {
             _bootstrapper.Initialise();
-            _modules = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => typeof(NancyModule).IsAssignableFrom(t) && !t.IsAbstract)
-                .ToList();
+            _modules = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes).Where(IsModule).ToList();
 
             _listener = new HttpListener();
             foreach (var uri in _baseUris)
@@ -81,6 +78,31 @@ namespace Nancy.Hosting.Self
             }
             _listener.Start();
             Task.Run(() => Listen(_listener));
+        }
+
+        private static Type[] LoadableTypes(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null).ToArray();
+            }
+        }
+
+        private static bool IsModule(Type type)
+        {
+            try
+            {
+                return typeof(NancyModule).IsAssignableFrom(type) && !type.IsAbstract;
+            }
+            catch (TypeLoadException)
+            {
+                // A type that can't be loaded here is no module.
+                return false;
+            }
         }
 
         public void Stop()
