@@ -7,7 +7,9 @@
 // POST /control/push/<user id>/<event> with a JSON body pushes that event and payload to the
 // user's sockets, playing the rest of the server's part.
 'use strict';
+const fs = require('fs');
 const https = require('https');
+const path = require('path');
 const querystring = require('querystring');
 const selfsigned = require('selfsigned');
 const socketio = require('socket.io');
@@ -17,7 +19,12 @@ const port = parseInt(process.argv[2], 10);
 const version = parseInt(process.argv[3], 10);
 const channels = ['voice', 'mail', 'chat', 'fax', 'sms', 'openchannel'];
 
-const pem = selfsigned.generate([{ name: 'commonName', value: 'localhost' }], { days: 30, keySize: 2048, algorithm: 'sha256' });
+const pem = selfsigned.generate([{ name: 'commonName', value: 'localhost' }], {
+  days: 30, keySize: 2048, algorithm: 'sha256',
+  extensions: [{ name: 'subjectAltName', altNames: [{ type: 2, value: 'localhost' }] }],
+});
+// Written out for whoever needs to trust it, as the program checks the server's certificate.
+fs.writeFileSync(path.join(__dirname, 'cert.pem'), pem.cert);
 
 function send(res, status, body) {
   res.writeHead(status, { 'Content-Type': 'application/json' });
