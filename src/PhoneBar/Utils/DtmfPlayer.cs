@@ -22,10 +22,8 @@ namespace PhoneBar.Utils
             {
                 return;
             }
-            using (var player = new SoundPlayer(tone))
-            {
-                player.Play();
-            }
+            // Play returns at once; the player keeps the sound until it has been played.
+            new SoundPlayer(tone).Play();
         }
     }
 }
