@@ -335,7 +335,7 @@ namespace Phonebar.Utils
                     }));
 
                     /* build result */
-                    var result = new { callingName = sm.CallingName, callingNumber = sm.CallingNumber, session = sm.Session, state = sm.StateId, duration = sm.RuntimeDuration, command = "Hangup" };
+                    var result = new { callingName = sm.CallingName, callingNumber = sm.CallingNumber, session = sm.Session, state = sm.StateId, duration = sm.RuntimeDuration, command = "Hold" };
                     return Response.AsJson(result, HttpStatusCode.OK);
                 }
             }
