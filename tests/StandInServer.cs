@@ -28,10 +28,7 @@ namespace PhoneBar.Tests
             // default two.
             ServicePointManager.DefaultConnectionLimit = 20;
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
             Domain = "127.0.0.1:" + port;
 
             var dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -64,6 +61,15 @@ namespace PhoneBar.Tests
         {
             _process.Kill();
             _process.WaitForExit();
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         /// <summary>

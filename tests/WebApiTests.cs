@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using PhoneBar.Model;
 using PhoneBar.MotionAPI;
 using PhoneBar.MotionAPI.Interfaces;
@@ -31,14 +35,53 @@ namespace PhoneBar.Tests
             return response.Data;
         }
 
+        /// <summary>
+        /// A server on loopback that answers every request with the same status and JSON-typed body.
+        /// </summary>
+        private sealed class OneReplyServer : IDisposable
+        {
+            private readonly HttpListener _listener = new HttpListener();
+
+            public string Url { get; } = "http://127.0.0.1:" + FreePort();
+
+            public OneReplyServer(int status, string body)
+            {
+                _listener.Prefixes.Add(Url + "/");
+                _listener.Start();
+                Task.Run(() =>
+                {
+                    var bytes = Encoding.UTF8.GetBytes(body);
+                    while (_listener.IsListening)
+                    {
+                        var context = _listener.GetContext();
+                        context.Response.StatusCode = status;
+                        context.Response.ContentType = "application/json";
+                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        context.Response.Close();
+                    }
+                });
+            }
+
+            public void Dispose()
+            {
+                _listener.Close();
+            }
+        }
+
         [Fact]
-        public void GetWebApi_GivesTheClientOfTheReportedVersion_OrNullWithNoServer()
+        public void GetWebApi_GivesTheClientOfTheReportedVersion_OrNullWithNoServerOrAnUnreadableVersion()
         {
             Assert.IsType<WebApiMotionV1>(Api(1, "ana", "ana-secret"));
             Assert.IsType<WebApiMotionV2>(Api(2, "ana", "ana-secret"));
 
             Assert.False(Cally.Instance.GetMotionVersion("https://127.0.0.1:1").Result.IsSuccessful());
             Assert.Null(Cally.Instance.GetWebApi("127.0.0.1:1", "ana", "ana-secret"));
+
+            using (var server = new OneReplyServer(200, "Service unavailable"))
+            {
+                Assert.False(Cally.Instance.GetMotionVersion(server.Url).Result.IsSuccessful());
+                Assert.Null(Cally.Instance.GetWebApi(server.Url, "ana", "ana-secret"));
+            }
         }
 
         [Theory]
@@ -96,6 +139,25 @@ namespace PhoneBar.Tests
 
             Assert.True(response.Error);
             Assert.Equal("Wrong user name or password", response.Message);
+        }
+
+        [Theory]
+        [InlineData(1, 502, "Bad Gateway")]
+        [InlineData(2, 502, "Bad Gateway")]
+        [InlineData(1, 200, "{}")]
+        [InlineData(2, 200, "{}")]
+        [InlineData(1, 200, "{\"id\":1,\"userId\":1,\"phoneBarListenPort\":\"x\"}")]
+        [InlineData(2, 200, "{\"id\":1,\"userId\":1,\"phoneBarListenPort\":\"x\"}")]
+        public void Login_ReportsAFailure_WhenAReplyCannotBeRead(int version, int status, string body)
+        {
+            using (var server = new OneReplyServer(status, body))
+            {
+                var api = version == 1 ? new WebApiMotionV1(server.Url, "ana", "ana-secret") : (IWebApi)new WebApiMotionV2(server.Url, "ana", "ana-secret");
+                var response = Await<IWebApiResponse<IUserResponse>>(cb => api.Login("ana", "ana-secret", cb));
+
+                Assert.True(response.Error);
+                Assert.NotEmpty(response.Message);
+            }
         }
 
         [Theory]

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Nancy.Hosting.Self;
 using Newtonsoft.Json.Linq;
 using Phonebar.Utils;
@@ -19,11 +18,7 @@ namespace PhoneBar.Tests
 
         public WebServiceNancyTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _url = $"http://localhost:{port}/";
+            _url = $"http://localhost:{StandInServer.FreePort()}/";
 
             // As the main window hosts it, with the logged-in user registered.
             _host = new NancyHost(new WebServiceBootstrapper(new User { id = 7, phonebarEnableDtmfTone = true }), new Uri(_url));

@@ -7,8 +7,9 @@ using RestSharp;
 namespace PhoneBar.MotionAPI
 {
     /// <summary>
-    /// Shared request plumbing: any non-200 reply is turned into a response object whose Result is
-    /// marked failed, so callers check Result rather than the HTTP status.
+    /// Shared request plumbing: any non-200 reply, or one whose body does not deserialize, is
+    /// turned into a response object whose Result is marked failed, so callers check Result rather
+    /// than the HTTP status.
     /// </summary>
     public abstract class BaseClient
     {
@@ -21,9 +22,10 @@ namespace PhoneBar.MotionAPI
                 App.Logger.Info(string.Format("request:{0}", JsonConvert.SerializeObject(request)));
 
                 var response = client.Execute<TOutput>(request);
-                // Data may be partly deserialized or null on an error status; a null is replaced
-                // with a fresh TOutput so the failure can be stored on it.
-                if (response.StatusCode != HttpStatusCode.OK)
+                // Data may be partly deserialized or null on an error status, and null on a 200
+                // reply whose body did not deserialize; a null is replaced with a fresh TOutput so
+                // the failure can be stored on it.
+                if (response.StatusCode != HttpStatusCode.OK || response.Data == null)
                 {
                     var output = response.Data;
                     if (output == null)
@@ -34,8 +36,6 @@ namespace PhoneBar.MotionAPI
                     output.Result = Response.ResponseResult.ReturnError(response.ErrorException, response.ErrorMessage);
                 }
 
-                // On a 200 reply, Data is returned as RestSharp filled it and may be null if the
-                // body did not deserialize.
                 return response.Data;
             }
             catch (Exception ex)
@@ -62,7 +62,7 @@ namespace PhoneBar.MotionAPI
                 {
                     App.Logger.Info(string.Format("response:{0}", JsonConvert.SerializeObject(response)));
 
-                    if (response.StatusCode != statusCodeOK)
+                    if (response.StatusCode != statusCodeOK || response.Data == null)
                     {
                         var output = response.Data;
                         if (output == null)

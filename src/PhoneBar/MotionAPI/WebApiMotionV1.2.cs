@@ -17,8 +17,8 @@ namespace PhoneBar.MotionAPI
         /// </summary>
         public void Login(string username, string password, Action<IWebApiResponse<IUserResponse>> callback)
         {
-            // All three outcomes fill this same response object, and each branch that completes
-            // invokes the callback once.
+            // All outcomes fill this same response object, and each branch invokes the callback
+            // once.
             WebApiResponse<IUserResponse> response = new WebApiResponse<IUserResponse>();
 
             PostAuth(username, password, postAuthResponse =>
@@ -30,8 +30,8 @@ namespace PhoneBar.MotionAPI
                     try
                     {
                         dynamic auth = JObject.Parse(postAuthResponse.Content);
-                        // If userId is missing or not numeric, the conversion throws and is logged
-                        // by the outer catch.
+                        // If userId is missing or not numeric, the conversion throws and the outer
+                        // catch reports the failure.
                         int userId = auth.userId;
 
                         // The profile is requested only after authentication succeeds, and the
@@ -130,13 +130,15 @@ namespace PhoneBar.MotionAPI
                                     response.Data = _user;
                                     response.Error = false;
                                     response.Message = string.Empty;
-
-                                    callback(response);
                                 }
                                 catch (Exception e)
                                 {
                                     App.Logger.Error(e);
+                                    response.Error = true;
+                                    response.Message = e.Message;
                                 }
+
+                                callback(response);
                             }
                             else
                             {
@@ -152,15 +154,28 @@ namespace PhoneBar.MotionAPI
                     catch (Exception e)
                     {
                         App.Logger.Error(e);
+                        response.Error = true;
+                        response.Message = e.Message;
+
+                        callback(response);
                     }
                 }
                 else
                 {
                     response.Error = true;
                     // The failed authentication body is expected to be JSON with a "message"
-                    // property.
-                    dynamic content = JsonConvert.DeserializeObject(postAuthResponse.Content);
-                    response.Message = content.message;
+                    // property; any other body, or none, is reported as the transport's error or
+                    // the raw body.
+                    try
+                    {
+                        dynamic content = JsonConvert.DeserializeObject(postAuthResponse.Content);
+                        response.Message = content.message;
+                    }
+                    catch (Exception e)
+                    {
+                        App.Logger.Error(e);
+                        response.Message = postAuthResponse.ErrorMessage ?? postAuthResponse.Content;
+                    }
 
                     callback(response);
                 }

@@ -14,7 +14,7 @@ namespace PhoneBar.MotionAPI
 		/// Signs in through three chained calls: PostAuth, then GetUser with the id it returns,
 		/// then PostUserLogin with the user's id. The callback fires once, with the first failing
 		/// step's message or the filled user. If a success body fails to parse or convert, the
-		/// exception is only logged and the callback is never invoked.
+		/// callback gets the exception's message.
 		/// </summary>
 		public void Login(string username, string password, Action<IWebApiResponse<IUserResponse>> callback)
 		{
@@ -129,13 +129,15 @@ namespace PhoneBar.MotionAPI
 												Response.Data = _user;
 												Response.Error = false;
 												Response.Message = string.Empty;
-												callback(Response);
 
 											}
 											catch (Exception ex)
 											{
 												App.Logger.Error(ex);
+												Response.Error = true;
+												Response.Message = ex.Message;
 											}
+											callback(Response);
 
 										}
 										else
@@ -149,6 +151,9 @@ namespace PhoneBar.MotionAPI
 								catch (Exception ex)
 								{
 									App.Logger.Error(ex);
+									Response.Error = true;
+									Response.Message = ex.Message;
+									callback(Response);
 								}
 							}
 							else
@@ -163,6 +168,9 @@ namespace PhoneBar.MotionAPI
 					catch (Exception ex)
 					{
 						App.Logger.Error(ex);
+						Response.Error = true;
+						Response.Message = ex.Message;
+						callback(Response);
 					}
 
 				}
@@ -170,9 +178,18 @@ namespace PhoneBar.MotionAPI
 				{
 					Response.Error = true;
 					// For a failed authentication, the body is parsed as JSON and its message
-					// field is reported. Later steps report their raw body instead.
-					dynamic errorResponse = Newtonsoft.Json.JsonConvert.DeserializeObject(postAuthResponse.Content);
-					Response.Message = errorResponse.message;
+					// field is reported; any other body, or none, gives the transport's error or the
+					// raw body. Later steps report their raw body instead.
+					try
+					{
+						dynamic errorResponse = Newtonsoft.Json.JsonConvert.DeserializeObject(postAuthResponse.Content);
+						Response.Message = errorResponse.message;
+					}
+					catch (Exception ex)
+					{
+						App.Logger.Error(ex);
+						Response.Message = postAuthResponse.ErrorMessage ?? postAuthResponse.Content;
+					}
 					callback(Response);
 				}
 			});
