@@ -68,14 +68,12 @@ namespace PhoneBar.Tests
         public void SocketOnlineChanged_FollowsConnectAndDisconnect(int version)
         {
             var manager = Connect(version);
-            if (version == 2)
-                Assert.Equal(SocketStatusEnum.Connected, manager.Status);
+            Assert.Equal(SocketStatusEnum.Connected, manager.Status);
 
             manager.Disconnect();
 
             Assert.Equal("online:False", Next());
-            if (version == 2)
-                Assert.Equal(SocketStatusEnum.Disconnected, manager.Status);
+            Assert.Equal(SocketStatusEnum.Disconnected, manager.Status);
         }
 
         [Theory]

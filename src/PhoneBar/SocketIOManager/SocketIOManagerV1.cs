@@ -18,8 +18,8 @@ namespace PhoneBar.SocketIOManager
         public Socket Socket { get; set; }
 
         /// <summary>
-        /// Only OnSocketReconnecting assigns this, setting Connecting; connect, reconnect and
-        /// disconnect events raise SocketOnlineChanged but leave Status as it was.
+        /// Connecting while the socket tries to reconnect; connect, reconnect and disconnect
+        /// events set Connected or Disconnected as they raise SocketOnlineChanged.
         /// </summary>
         public SocketStatusEnum Status { get; private set; }
 
@@ -230,6 +230,7 @@ namespace PhoneBar.SocketIOManager
         private void OnSocketConnect(bool online)
         {
             App.Logger.Info(string.Format("[SOCKET] Socket is connected: {0}", online));
+            this.Status = online ? SocketStatusEnum.Connected : SocketStatusEnum.Disconnected;
 
             // Checked for null because the event may have no subscribers when the socket connects.
             if (SocketOnlineChanged != null)
