@@ -145,6 +145,8 @@ namespace Phonebar.Utils
                 // number
                 string number = parameters.number;    // from Get url
                 if (string.IsNullOrEmpty(number))
+                    number = Request.Query.number;    // from url querystring
+                if (string.IsNullOrEmpty(number))
                     return Response.AsJson(new { message = "Number is Null or Empty." }, HttpStatusCode.OK);
 
                 // remove whitespaces
@@ -366,7 +368,7 @@ namespace Phonebar.Utils
                     return Response.AsJson(new { message = "Conference is not possible." }, HttpStatusCode.OK);
 
                 // get the first call
-                var sm = CCallManager.Instance.CallList[0];
+                var sm = CCallManager.Instance.CallList.Values.First();
 
                 // call state
                 if (sm.IsNull)
