@@ -78,8 +78,8 @@ namespace PhoneBar.GUI
         }
 
         /// <summary>
-        /// Pasting works on the clipboard text: when it is not valid, the clipboard is overwritten
-        /// with the cleaned value before the paste completes, so the user's clipboard changes too.
+        /// Pasting works on the clipboard text: when it is not valid, the paste inserts the cleaned
+        /// value instead, and the user's clipboard stays as it is.
         /// </summary>
         private void tbBlindTransferTarget_Pasting(object sender, DataObjectPastingEventArgs e)
         {
@@ -91,7 +91,7 @@ namespace PhoneBar.GUI
             {
                 string sEpurate = CommonUtils.Instance.EpurateValue(sInput);
 
-                Clipboard.SetText(sEpurate);
+                e.DataObject = new DataObject(DataFormats.UnicodeText, sEpurate);
             }
         }
     }
