@@ -12,8 +12,6 @@ namespace CefSharp.Wpf
 
         public event DependencyPropertyChangedEventHandler IsBrowserInitializedChanged;
 
-        internal string Html { get; set; }
-
         public ChromiumWebBrowser()
         {
             // Initialised once it is placed in a window.
@@ -36,13 +34,7 @@ namespace CefSharp
     {
         public static void LoadHtml(this Wpf.ChromiumWebBrowser browser, string html, string url)
         {
-            browser.Html = html;
             browser.Content = new TextBox { Text = html, IsReadOnly = true, TextWrapping = TextWrapping.Wrap };
-        }
-
-        public static void ViewSource(this Wpf.ChromiumWebBrowser browser)
-        {
-            browser.Content = new TextBox { Text = browser.Html, IsReadOnly = true, TextWrapping = TextWrapping.Wrap };
         }
     }
 }

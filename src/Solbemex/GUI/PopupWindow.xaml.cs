@@ -34,8 +34,6 @@ namespace Solbemex.GUI
                 // The body is wrapped in a minimal document and loaded under the given address
                 // rather than as raw text.
                 _browser.LoadHtml(string.Format("<html><body>{0}</body></html>", PopupModel.Html), "http://localhost");
-                Thread.Sleep(100);
-                _browser.ViewSource();
             }
         }
 
