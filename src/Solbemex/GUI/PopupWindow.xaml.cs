@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Solbemex.GUI.GUIModels;
 using CefSharp;
-using System.Threading;
 
 namespace Solbemex.GUI
 {
