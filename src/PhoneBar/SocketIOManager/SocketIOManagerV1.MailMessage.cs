@@ -40,18 +40,18 @@ namespace PhoneBar.SocketIOManager
                 }
                 if (msg.from != null)
                 {
-                    var accountaddress = (string)msg.from;
-                    if (accountaddress != null)
+                    var from = (string)msg.from;
+                    if (from != null)
                     {
-                        toShow += "• From: " + (accountaddress.Length > 36 ? accountaddress.Substring(0, 36) + "..." : accountaddress) + Environment.NewLine;
+                        toShow += "• From: " + (from.Length > 36 ? from.Substring(0, 36) + "..." : from) + Environment.NewLine;
                     }
                 }
                 if (msg.subject != null)
                 {
-                    var accountaddress = (string)msg.subject;
-                    if (accountaddress != null)
+                    var subject = (string)msg.subject;
+                    if (subject != null)
                     {
-                        toShow += "• Subject: " + (accountaddress.Length > 33 ? accountaddress.Substring(0, 33) + "..." : accountaddress) + Environment.NewLine;
+                        toShow += "• Subject: " + (subject.Length > 33 ? subject.Substring(0, 33) + "..." : subject) + Environment.NewLine;
                     }
                 }
                 if (msg.queuename != null)

@@ -20,20 +20,20 @@ namespace PhoneBar.SocketIOManager
             {
                 // Throws unless the payload is a JSON object; the catch logs it and no event is
                 // raised.
-                dynamic dt = JObject.Parse(data.ToString());
+                dynamic call = JObject.Parse(data.ToString());
 
                 // Each missing property reads as null and becomes empty text.
-                string cln = dt.calleridnum != null ? dt.calleridnum : string.Empty;
+                string callerIdNumber = call.calleridnum != null ? call.calleridnum : string.Empty;
 
-                string cln3 = dt.calleridname != null ? dt.calleridname : string.Empty;
+                string callerIdName = call.calleridname != null ? call.calleridname : string.Empty;
 
-                string la = dt.queue != null ? dt.queue : string.Empty;
+                string queue = call.queue != null ? call.queue : string.Empty;
 
-                string vr = dt.extravar != null ? dt.extravar : string.Empty;
+                string extraVar = call.extravar != null ? call.extravar : string.Empty;
 
                 // Passed as queue, name, number, extra, not in reading order.
                 if (QueueCall != null)
-                    QueueCall(this, new QueueCallEventArgs(la, cln3, cln, vr));
+                    QueueCall(this, new QueueCallEventArgs(queue, callerIdName, callerIdNumber, extraVar));
             }
             catch (Exception ex)
             {

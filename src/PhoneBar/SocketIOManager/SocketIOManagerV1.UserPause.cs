@@ -21,18 +21,17 @@ namespace PhoneBar.SocketIOManager
                 {
                     return;
                 }
-                int instanceId = dynObj.id != null ? (int)dynObj.id : 0;
-                bool voicePause = dynObj.voicePause != null ? (bool)dynObj.voicePause : false;
-                bool mailPause = dynObj.mailPause != null ? (bool)dynObj.mailPause : false;
-                bool chatPause = dynObj.chatPause != null ? (bool)dynObj.chatPause : false;
-                bool faxPause = dynObj.faxPause != null ? (bool)dynObj.faxPause : false;
-                bool smsPause = dynObj.smsPause != null ? (bool)dynObj.smsPause : false;
-                bool openchannelPause = dynObj.openchannelPause != null ? (bool)dynObj.openchannelPause : false;
-                string pauseType = dynObj.pauseType != null ? (string)dynObj.pauseType : "Unknown";
+                int userId = dynObj.id != null ? dynObj.id : 0;
+                bool voicePause = dynObj.voicePause != null ? dynObj.voicePause : false;
+                bool mailPause = dynObj.mailPause != null ? dynObj.mailPause : false;
+                bool chatPause = dynObj.chatPause != null ? dynObj.chatPause : false;
+                bool faxPause = dynObj.faxPause != null ? dynObj.faxPause : false;
+                bool smsPause = dynObj.smsPause != null ? dynObj.smsPause : false;
+                bool openchannelPause = dynObj.openchannelPause != null ? dynObj.openchannelPause : false;
+                string pauseType = dynObj.pauseType != null ? dynObj.pauseType : "Unknown";
 
-                // True when any of the six channels is paused; the ternary gives the same result
-                // as OR-ing all six.
-                paused = voicePause || mailPause || chatPause || faxPause || smsPause ? true : openchannelPause;
+                // True when any of the six channels is paused.
+                paused = voicePause || mailPause || chatPause || faxPause || smsPause || openchannelPause;
                 // Partial means some but not all six channels are paused. For example, voice and
                 // mail paused with pauseType "Lunch" gives "Partial Lunch".
                 partialPaused = ((voicePause || mailPause || chatPause || faxPause || smsPause || openchannelPause) && !(voicePause && mailPause && chatPause && faxPause && smsPause && openchannelPause));
@@ -45,7 +44,7 @@ namespace PhoneBar.SocketIOManager
                         pauseType);
                 }
 
-                UserPauseChanged?.Invoke(this, new UserPauseEventArgs(instanceId, paused, pauseReason));
+                UserPauseChanged?.Invoke(this, new UserPauseEventArgs(userId, paused, pauseReason));
             }
             catch (Exception exception)
             {
