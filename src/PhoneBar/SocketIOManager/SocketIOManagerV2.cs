@@ -221,13 +221,13 @@ namespace PhoneBar.SocketIOManager
                 bool fax = res.faxPause != null ? res.faxPause : false;
                 bool sms = res.smsPause != null ? res.smsPause : false;
                 bool open = res.openchannelPause != null ? res.openchannelPause : false;
-                string pt = res.pauseType != null ? res.pauseType : "Unknown";
+                string type = res.pauseType != null ? res.pauseType : "Unknown";
 
                 //Alert when one of them is true.
                 pause = (voice || mail || chat || fax || sms || open);
                 partial = (voice && mail && chat && fax && sms && open) == false;
-                if (pause && !string.IsNullOrEmpty(pt))
-                    pauseType = $"{(partial ? "Partial " : string.Empty)}{pt}";
+                if (pause && !string.IsNullOrEmpty(type))
+                    pauseType = $"{(partial ? "Partial " : string.Empty)}{type}";
                 if (UserPauseChanged != null)
                     UserPauseChanged(this, new UserPauseEventArgs(id, pause, pauseType));
             }
