@@ -28,10 +28,10 @@ namespace PhoneBar.MotionAPI
 				{
 					try
 					{
-						dynamic getAuthResponse = JObject.Parse(postAuthResponse.Content);
-						// The id returned by authentication is passed to GetUser as the extension.
-						int extension = (int)getAuthResponse.id;
-						GetUser(extension, (getUserResponse) =>
+						dynamic auth = JObject.Parse(postAuthResponse.Content);
+						// The id returned by authentication is the user's, passed to GetUser.
+						int userId = auth.id;
+						GetUser(userId, (getUserResponse) =>
 						{
 							App.Logger.Info(string.Format("[{0}] {1}", getUserResponse.StatusCode, getUserResponse.Content));
 							if (getUserResponse.StatusCode == HttpStatusCode.OK)
