@@ -53,8 +53,7 @@ namespace Solbemex.Model
             {
                 // Parsed on every read from the upper-cased state text. A null state or a name
                 // missing from AsteriskStatusEnum throws.
-                AsteriskStatusEnum astState = (AsteriskStatusEnum)Enum.Parse(typeof(AsteriskStatusEnum), this.state.ToUpper());
-                return astState;
+                return (AsteriskStatusEnum)Enum.Parse(typeof(AsteriskStatusEnum), this.state.ToUpper());
             }
         }
 

@@ -69,7 +69,7 @@ namespace Solbemex.Model
         {
             get
             {
-                string queueName = (this.type ?? string.Empty).ToUpper();
+                string queueType = (this.type ?? string.Empty).ToUpper();
                 // UNMANAGED is the field's default, so the type is parsed again on every read
                 // until it resolves to another value; a queue really of type UNMANAGED is
                 // re-parsed each time.
@@ -77,7 +77,7 @@ namespace Solbemex.Model
                 {
                     // A null or empty type becomes an empty string, and Enum.Parse throws for it,
                     // as it does for any name not in QueueTypeEnum.
-                    _eQueueType = (QueueTypeEnum)System.Enum.Parse(typeof(QueueTypeEnum), queueName);
+                    _eQueueType = (QueueTypeEnum)System.Enum.Parse(typeof(QueueTypeEnum), queueType);
                 }
                 return _eQueueType;
             }

@@ -20,18 +20,17 @@ namespace Solbemex.GUI.GUIModels
             }
         }
 
-        public static explicit operator QueueStatusModel(Model.Queue i)
+        public static explicit operator QueueStatusModel(Model.Queue queue)
         {
-            if (i == null)
+            if (queue == null)
             {
                 return null;
             }
-            QueueStatusModel model = new QueueStatusModel
+            return new QueueStatusModel
             {
-                Id = i.id,
-                Name = i.name,
+                Id = queue.id,
+                Name = queue.name,
             };
-            return model;
         }
     }
 }
