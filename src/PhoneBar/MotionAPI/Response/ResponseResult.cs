@@ -30,11 +30,7 @@ namespace PhoneBar.MotionAPI.Response
 
         public static ResponseResult ReturnError(string message)
         {
-            var x = new ResponseResult {Result = ResponseResultEnum.Fail};
-            
-            x.ErrorMessage = message;
-
-            return x;
+            return new ResponseResult { Result = ResponseResultEnum.Fail, ErrorMessage = message };
         }
 
         public static ResponseResult ReturnError(Exception e, string message = "")
