@@ -69,8 +69,7 @@ namespace PhoneBar.GUI
         /// </summary>
         private void tbBlindTransferTarget_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            TextCompositionEventArgs textCompositionEventArgs = e;
-            string sInput = textCompositionEventArgs.Text;
+            string sInput = e.Text;
 
             bool bIsValidInput = CommonUtils.Instance.IsValidInput(sInput);
 
