@@ -42,12 +42,11 @@ namespace PhoneBar.MotionAPI
                         dynamic infoPausesResponse = Newtonsoft.Json.Linq.JObject.Parse(getPausesResponse.Content);
                         foreach (var infoPause in infoPausesResponse.rows)
                         {
-                            Pause p = new Pause()
+                            lstInfoPauses.Add(new Pause()
                             {
                                 Id = infoPause.id,
                                 Name = infoPause.name
-                            };
-                            lstInfoPauses.Add(p);
+                            });
                         }
                     }
                     catch (Exception)
