@@ -17,9 +17,9 @@ namespace PhoneBar.Model
         /// <summary>
         /// Obtém construtor da classe Phone
         /// </summary>
-        public Phone(Account a)
+        public Phone(Account account)
         {
-            _acclist.Add(a);
+            _acclist.Add(account);
         }
 
         /// <summary>
