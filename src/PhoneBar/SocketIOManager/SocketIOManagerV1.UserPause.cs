@@ -34,7 +34,7 @@ namespace PhoneBar.SocketIOManager
                 paused = voicePause || mailPause || chatPause || faxPause || smsPause || openchannelPause;
                 // Partial means some but not all six channels are paused. For example, voice and
                 // mail paused with pauseType "Lunch" gives "Partial Lunch".
-                partialPaused = ((voicePause || mailPause || chatPause || faxPause || smsPause || openchannelPause) && !(voicePause && mailPause && chatPause && faxPause && smsPause && openchannelPause));
+                partialPaused = paused && !(voicePause && mailPause && chatPause && faxPause && smsPause && openchannelPause);
 
                 // An empty pauseType leaves the reason as "READY" even while paused.
                 if (paused && !String.IsNullOrEmpty(pauseType))
